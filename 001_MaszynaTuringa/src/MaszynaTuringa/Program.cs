@@ -1,0 +1,9 @@
+namespace MaszynaTuringa;
+
+class Program
+{
+    static void Main(string[] args)
+    {
+        Console.WriteLine("Hello, World!");
+    }
+}
