@@ -152,6 +152,23 @@ namespace MaszynaTuringa {
                 
             }
         }
+
+       /// <summary>
+       /// Sprawdza poprawność taśmy.
+       /// </summary>
+       /// <param name="taśma">Tablica znaków taśmy.</param>
+       /// <exception cref="TuringException">Rzucany, gdy taśma jest pusta lub zawiera niepoprawny znak.</exception>
+       public static void SprawdźTaśmę(char[] taśma)
+        {
+            if (taśma.Length == 0)
+                throw new TuringException("Taśma nie zawiera żadnego znaku");
+
+            foreach (var znak in taśma)
+            {
+                if (!char.IsUpper(znak) || znak == 'L' || znak == 'R')
+                    throw new TuringException("Niepoprawny znak na taśmie");
+            }
+        }
  
        /// <summary>
        /// Zapisuje stan taśmy wraz ze stanem głowicy do pliku.

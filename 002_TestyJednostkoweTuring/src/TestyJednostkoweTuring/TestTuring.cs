@@ -2,6 +2,8 @@ using MaszynaTuringa;
 
 namespace TestyJednostkoweTuring
 {
+    using Turing = MaszynaTuringa.Turing;
+
     [TestClass]
     public class TestTuring
     {
@@ -122,14 +124,14 @@ namespace TestyJednostkoweTuring
 
             Turing maszyna = new(taśma.ToArray(), stanGłowicy, położenieGłowicy, program);
 
-            Assert.AreEqual(taśma, maszyna.taśma.ToString());
+            Assert.AreEqual(taśma, new string(maszyna.taśma));
             Assert.AreEqual(stanGłowicy, maszyna.stanGłowicy);
             Assert.AreEqual(położenieGłowicy, maszyna.położenieGłowicy);
             Assert.AreEqual(program, maszyna.program);
         }
 
         [TestMethod]
-        [ExpectedException(typeof(TuringException))]
+        [ExpectedException(typeof(ArgumentNullException))]
         public void TestKonstruktora2()
         {
             Turing turing = new(null, '@', -1, null);
