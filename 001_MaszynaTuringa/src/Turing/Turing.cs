@@ -247,11 +247,24 @@ namespace MaszynaTuringa {
                 
         private string? znajdźWłaściwąLinięProgramu()
         {
-            return null;
+            return program.FirstOrDefault(linia => linia[0] == stanGłowicy && linia[1] == taśma[położenieGłowicy]);
         }
  
         public void wykonajWłaściwąLinięProgramu(string czwórka)
         {
+            int nowePołożenieGłowicy = położenieGłowicy;
+            if (czwórka[2] == 'L')
+                nowePołożenieGłowicy--;
+            else if (czwórka[2] == 'R')
+                nowePołożenieGłowicy++;
+            else
+                taśma[położenieGłowicy] = czwórka[2];
+
+            if (SprawdźStanGłowicy(czwórka[3], nowePołożenieGłowicy, taśma.Length))
+                throw new TuringException("Wyjście poza taśmę");
+
+            położenieGłowicy = nowePołożenieGłowicy;
+            stanGłowicy = czwórka[3];
         }
 
         /// <summary>

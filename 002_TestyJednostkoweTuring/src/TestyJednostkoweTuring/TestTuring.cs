@@ -151,5 +151,32 @@ namespace TestyJednostkoweTuring
             Assert.AreEqual(zapisTaśmy1, wynik);
         }
 
+        [TestMethod]
+        public void TestWykonaniaProgramuZPlików()
+        {
+            File.WriteAllText("test_taśma3.txt", "qAAAC");
+            File.WriteAllLines("test_program3.txt", ["qABq", "qBRq"]);
+
+            Turing maszyna = Turing.Load("test_taśma3.txt", "test_program3.txt");
+            maszyna.WykonajProgram();
+            maszyna.ZapiszStanMaszyny("test_taśma4.txt");
+
+            Assert.AreEqual("BBBqC", File.ReadAllText("test_taśma4.txt"));
+        }
+
+        [TestMethod]
+        public void TestWyjściaPozaTaśmę()
+        {
+            Assert.ThrowsException<TuringException>(() => new Turing("AA".ToArray(), 'q', 0, ["qALq"]).WykonajProgram());
+            Assert.ThrowsException<TuringException>(() => new Turing("AA".ToArray(), 'q', 0, ["qARq"]).WykonajProgram());
+        }
+
+        [TestMethod]
+        public void TestKonstruktoraNiepoprawnaTaśma()
+        {
+            Assert.ThrowsException<TuringException>(() => new Turing("AbC".ToArray(), 'q', 0, program1));
+            Assert.ThrowsException<TuringException>(() => new Turing("ALC".ToArray(), 'q', 0, program1));
+        }
+
     }
 }
