@@ -155,6 +155,48 @@ namespace TestyJednostkoweTuring
             new('s', 'W', 'L', 'q')
         };
 
+        private Maszyna wykonajProgramZPlików(string stan, params string[] program)
+        {
+            File.WriteAllText("test_stan_alvavik.txt", stan);
+            File.WriteAllLines("test_program_alvavik.txt", program);
+            Maszyna maszyna = new Maszyna();
+            maszyna.WczytajStan("test_stan_alvavik.txt");
+            maszyna.WczytajProgram("test_program_alvavik.txt");
+            maszyna.WykonajProgram();
+            return maszyna;
+        }
+
+        [TestMethod]
+        public void TestWykonaniaProgramuDoKońca()
+        {
+            Maszyna maszyna = wykonajProgramZPlików("qAAAC", "qABq", "qBRq");
+            Assert.AreEqual("BBBqC", maszyna.ToString());
+            Assert.AreEqual("Nie znaleziono instrukcji. Koniec programu", maszyna.Ostrzeżenia.Last());
+        }
+
+        [TestMethod]
+        [Timeout(10000)]
+        public void TestWyjściaPozaTaśmę()
+        {
+            Maszyna maszyna = wykonajProgramZPlików("qAAB", "qALq");
+            CollectionAssert.AreEqual(new[] { "Wyjście poza taśmę. Instrukcja nie została wykonana" }, maszyna.Ostrzeżenia);
+        }
+
+        [TestMethod]
+        public void TestPrzerwaniaZapętlenia()
+        {
+            Maszyna maszyna = wykonajProgramZPlików("qAB", "qARq", "qBLq");
+            Assert.AreEqual("Działanie programu przerwane po wykryciu zapętlenia", maszyna.Ostrzeżenia.Last());
+        }
+
+        [TestMethod]
+        public void TestBłędówWczytywania()
+        {
+            Assert.ThrowsException<TuringException>(() => wykonajProgramZPlików("AAB", "qABq"));
+            Assert.ThrowsException<LiniaProgramuNieJestPoprawna>(() => wykonajProgramZPlików("qAAB", "qAB"));
+            Assert.ThrowsException<ProgramNieJestPoprawnyException>(() => wykonajProgramZPlików("qAAB", "qABq", "qACq"));
+        }
+
         private bool uruchomPrywatnąMetodęSprawdźPoprawnośćGłowicy(Maszyna maszyna)
         {
             MiniPrivateObject statusMaszynyPrywatny = new MiniPrivateObject(maszyna);

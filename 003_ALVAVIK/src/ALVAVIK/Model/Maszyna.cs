@@ -138,6 +138,7 @@ public class Maszyna
 			catch(WyjściePozaTaśmęException)
 			{
 				this.dodajOstrzeżenie("Wyjście poza taśmę. Instrukcja nie została wykonana");
+				działaj = false;
 			}
 			catch(TuringException)
 			{
