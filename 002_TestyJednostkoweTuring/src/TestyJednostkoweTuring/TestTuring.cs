@@ -167,15 +167,15 @@ namespace TestyJednostkoweTuring
         [TestMethod]
         public void TestWyjściaPozaTaśmę()
         {
-            Assert.ThrowsException<TuringException>(() => new Turing("AA".ToArray(), 'q', 0, ["qALq"]).WykonajProgram());
-            Assert.ThrowsException<TuringException>(() => new Turing("AA".ToArray(), 'q', 0, ["qARq"]).WykonajProgram());
+            Assert.ThrowsExactly<TuringException>(() => new Turing("AA".ToArray(), 'q', 0, ["qALq"]).WykonajProgram());
+            Assert.ThrowsExactly<TuringException>(() => new Turing("AA".ToArray(), 'q', 0, ["qARq"]).WykonajProgram());
         }
 
         [TestMethod]
         public void TestKonstruktoraNiepoprawnaTaśma()
         {
-            Assert.ThrowsException<TuringException>(() => new Turing("AbC".ToArray(), 'q', 0, program1));
-            Assert.ThrowsException<TuringException>(() => new Turing("ALC".ToArray(), 'q', 0, program1));
+            Assert.ThrowsExactly<TuringException>(() => new Turing("AbC".ToArray(), 'q', 0, program1));
+            Assert.ThrowsExactly<TuringException>(() => new Turing("ALC".ToArray(), 'q', 0, program1));
         }
 
     }

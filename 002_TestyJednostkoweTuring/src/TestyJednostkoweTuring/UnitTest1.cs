@@ -192,9 +192,9 @@ namespace TestyJednostkoweTuring
         [TestMethod]
         public void TestBłędówWczytywania()
         {
-            Assert.ThrowsException<TuringException>(() => wykonajProgramZPlików("AAB", "qABq"));
-            Assert.ThrowsException<LiniaProgramuNieJestPoprawna>(() => wykonajProgramZPlików("qAAB", "qAB"));
-            Assert.ThrowsException<ProgramNieJestPoprawnyException>(() => wykonajProgramZPlików("qAAB", "qABq", "qACq"));
+            Assert.ThrowsExactly<TuringException>(() => wykonajProgramZPlików("AAB", "qABq"));
+            Assert.ThrowsExactly<LiniaProgramuNieJestPoprawna>(() => wykonajProgramZPlików("qAAB", "qAB"));
+            Assert.ThrowsExactly<ProgramNieJestPoprawnyException>(() => wykonajProgramZPlików("qAAB", "qABq", "qACq"));
         }
 
         private bool uruchomPrywatnąMetodęSprawdźPoprawnośćGłowicy(Maszyna maszyna)
