@@ -43,12 +43,12 @@ namespace MaszynaTuringa {
     /// <exception cref="TuringException">Rzucany, gdy wystąpi błąd podczas odczytu pliku taśmy.</exception>
     public static string CzytajTaśmę(string ścieżkaPlikuTaśmy)
     {
-        string? Zawartość = File.ReadAllText(ścieżkaPlikuTaśmy);
-        if (Zawartość == null)
+        string? zawartość = File.ReadAllText(ścieżkaPlikuTaśmy);
+        if (zawartość == null)
         {
             throw new TuringException("Nie udało się wczytać taśmy");
         }
-        return Zawartość;
+        return zawartość;
     }
  
  
@@ -62,8 +62,7 @@ namespace MaszynaTuringa {
         {
             try
             {
-                string[] Program = File.ReadAllLines(ścieżkaPlikuProgramu);
-                return Program;
+                return File.ReadAllLines(ścieżkaPlikuProgramu);
             }
             catch (Exception ex)
             {
@@ -102,9 +101,7 @@ namespace MaszynaTuringa {
                 }
             }
 
-            char[] taśmaTablica = taśma.ToArray();
-
-            return (taśmaTablica, stanGłowicy, położenieGłowicy);
+            return (taśma.ToArray(), stanGłowicy, położenieGłowicy);
         }
       
        /// <summary>
@@ -143,12 +140,12 @@ namespace MaszynaTuringa {
                 if (linia[0] == linia[3] && linia[1] == linia[2])
                     throw new TuringException("Palindrom: linia programu nie wprowadzająca zmian");
 
-                string najwęźejZnaczącaCzęśćLinii = linia.Substring(0, 2);
+                string najbardziejZnaczącaCzęśćLinii = linia.Substring(0, 2);
 
-                if (duplikatyProgramu.Contains(najwęźejZnaczącaCzęśćLinii))
+                if (duplikatyProgramu.Contains(najbardziejZnaczącaCzęśćLinii))
                     throw new TuringException("Powtarzające się programy");
 
-                duplikatyProgramu.Add(najwęźejZnaczącaCzęśćLinii);
+                duplikatyProgramu.Add(najbardziejZnaczącaCzęśćLinii);
                 
             }
         }
@@ -240,9 +237,7 @@ namespace MaszynaTuringa {
             
             string[] złożonyProgram = CzytajProgram(ścieżkaProgramu);
             
-            Turing newTuring = new Turing(złożonaTaśma, złożonyStanGłowicy, złożonePołożenieGłowicy, złożonyProgram);
-
-            return newTuring;
+            return new Turing(złożonaTaśma, złożonyStanGłowicy, złożonePołożenieGłowicy, złożonyProgram);
         }
                 
         private string? znajdźWłaściwąLinięProgramu()
@@ -273,10 +268,10 @@ namespace MaszynaTuringa {
         public void WykonajProgram()
         {
             
-            string? Program;
-            while ((Program = znajdźWłaściwąLinięProgramu()) != null)
+            string? czwórka;
+            while ((czwórka = znajdźWłaściwąLinięProgramu()) != null)
             {
-                wykonajWłaściwąLinięProgramu(Program);
+                wykonajWłaściwąLinięProgramu(czwórka);
             }
         }
     }
