@@ -8,8 +8,7 @@ class Program
 {
 	static void wyświetlStan(object? sender, Maszyna.StateChangedEventArgs e)
 	{
-		string stan = e.OpisStanu;
-		Console.WriteLine(stan);
+		Console.WriteLine(e.OpisStanu);
 		if(e.OstatniaInstrukcja != null)
 			Console.WriteLine("Wykonano instrukcję: " + e.OstatniaInstrukcja);
 	}
@@ -19,8 +18,7 @@ class Program
 		if(maszyna == null)
 			throw new NullReferenceException("Pusta referencja do obiektu maszyny Turinga");
 
-		var ostatnie_ostrzeżenie = maszyna.Ostrzeżenia.Last();
-		Console.WriteLine("Ostrzeżenie: " + ostatnie_ostrzeżenie);
+		Console.WriteLine("Ostrzeżenie: " + maszyna.Ostrzeżenia.Last());
 	}
 
 	static void Main(string[] args)

@@ -163,8 +163,7 @@ public class Maszyna
 	{
 		if(StateChanged != null)
 		{
-			var opis_stanu = this.ToString();
-			StateChanged(this, new StateChangedEventArgs() { OpisStanu = opis_stanu, OstatniaInstrukcja = ostatniaInstrukcja});
+			StateChanged(this, new StateChangedEventArgs() { OpisStanu = this.ToString(), OstatniaInstrukcja = ostatniaInstrukcja});
 		}
 	}
 	public event EventHandler? DodaneOstrzeżenie;
